@@ -76,7 +76,7 @@ public class PlayerItemManager : MonoBehaviour {
                 // Only a held item pushes this player, directly away from the item with a force of
                 // 500.
                 GetComponent<Rigidbody>().AddForce(Vector3.Normalize(transform.position - col.transform.position) * 500);
-                GetComponent<AudioSource>().clip = hitSounds[Random.Range(0, hitSounds.Length)];
+                GetComponent<AudioSource>().clip = hitSounds[UnityEngine.Random.Range(0, hitSounds.Length)];
                 GetComponent<AudioSource>().Play();
             }
 
