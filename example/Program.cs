@@ -199,9 +199,10 @@ public static class Program
         Resolution resolution = resolutionControl.AddComponent<Resolution>();
         clicks["Resolution"] = v =>
         {
-            dropdown.value = int.Parse(v);
-            if (dropdown.value < 0 || dropdown.value >= dropdown.options.Count) throw new FormatException();
-            resolution.ChangeResolution(dropdown.value);
+            int value = int.Parse(v);
+            if (value < 0 || value >= dropdown.options.Count) throw new FormatException();
+            dropdown.value = value;
+            resolution.ChangeResolution(value);
         };
         Fullscreen fullscreen = Make("Fullscreen", 0, 0, 0, menu.mainMenu).AddComponent<Fullscreen>();
         clicks["Fullscreen"] = v => fullscreen.ChangeFullscreen(bool.Parse(v));

@@ -490,7 +490,7 @@ namespace UnityEngine
             }
             foreach (Coroutine c in routines.ToList())
             {
-                if (c.wakeAt <= clock + 1e-6 && c.owner.gameObject.activeInHierarchy && scene.Contains(c.owner.gameObject)) c.Step();
+                if (c.wakeAt <= clock + 1e-6 && c.owner.gameObject.activeInHierarchy) c.Step();
             }
             foreach (Rigidbody r in Active().SelectMany(g => g.components.OfType<Rigidbody>()))
             {
@@ -500,8 +500,8 @@ namespace UnityEngine
             {
                 g.transform.SetParent(null);
                 Prefab(g);
-                routines.RemoveAll(c => !scene.Contains(c.owner.gameObject));
             }
+            routines.RemoveAll(c => !scene.Contains(c.owner.gameObject));
             destroyed.Clear();
             Input.EndFrame();
         }
