@@ -102,12 +102,14 @@ public static class Program
             TextMesh mesh = g.GetComponent<TextMesh>();
             MeshRenderer renderer = g.GetComponent<MeshRenderer>();
             if (mesh != null) s.Append(renderer != null && !renderer.enabled ? " text hidden" : " text \"" + mesh.text + "\"");
-            if (g.GetComponent<Text>() != null) s.Append(" text \"").Append(g.GetComponent<Text>().text).Append('"');
+            Text text = g.GetComponent<Text>();
+            if (text != null) s.Append(" text \"").Append(text.text).Append('"');
             SpriteRenderer sprite = g.GetComponent<SpriteRenderer>();
             if (sprite != null) s.Append(" sprite ").Append(sprite.sprite == null ? "none" : sprite.sprite.name).Append(sprite.flipX ? " flipped" : "").Append(" colour ").Append(sprite.color);
             AudioSource audio = g.GetComponent<AudioSource>();
             if (audio != null && audio.isPlaying) s.Append(" playing ").Append(audio.clip.name).Append(" volume ").Append(audio.volume);
-            if (g.GetComponent<Rigidbody>() != null) s.Append(" velocity ").Append(g.GetComponent<Rigidbody>().velocity);
+            Rigidbody body = g.GetComponent<Rigidbody>();
+            if (body != null) s.Append(" velocity ").Append(body.velocity);
             Dropdown dropdown = g.GetComponent<Dropdown>();
             if (dropdown != null) s.Append(" options ").Append(string.Join(",", dropdown.options.Select(o => o.text))).Append(" chosen ").Append(dropdown.value);
             s.AppendLine();

@@ -17,10 +17,10 @@ namespace UnityEngine
             var map = new Dictionary<Object, Object>();
             GameObject copy = Copy(original, null, map);
             copy.name = original.name + "(Clone)";
-            foreach (Object o in map.Values)
+            foreach (Component o in map.Values.OfType<Component>())
             {
                 // Fields that point into the original's tree are pointed into the copy's.
-                for (Type t = o.GetType(); o is Component && t != typeof(Component); t = t.BaseType)
+                for (Type t = o.GetType(); t != typeof(Component); t = t.BaseType)
                 {
                     foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                     {
@@ -496,7 +496,7 @@ namespace UnityEngine
             {
                 if (!r.isKinematic) r.transform.position += r.velocity * deltaTime;
             }
-            foreach (GameObject g in destroyed.ToList())
+            foreach (GameObject g in destroyed)
             {
                 g.transform.SetParent(null);
                 Prefab(g);
