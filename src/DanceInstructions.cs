@@ -58,7 +58,7 @@ public class DanceInstructions : MonoBehaviour
     void Update()
     {
         // Eases the sign toward facing the camera's world position.
-        Quaternion targetRotation = Quaternion.LookRotation(Camera.main.gameObject.transform.position);
+        Quaternion targetRotation = Quaternion.LookRotation(Camera.main.gameObject.transform.position - transform.position);
         transform.rotation = Quaternion.Lerp(transform.rotation, targetRotation, Time.deltaTime * rotationSpeed);
 
         // Axis names are built from the player enum, e.g. "P0_ArmVertical" for Player1, and must

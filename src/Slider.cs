@@ -4,8 +4,8 @@ using UnityEngine.UI;
 public class Slider : MonoBehaviour {
 
     /// <summary>
-    /// Picks the setting: 0 and 2 set fxVolume, 1 musicVolume, 3 graphicQuality; anything else only
-    /// logs.
+    /// Picks the setting: 0 sets fxVolume, 1 musicVolume, 2 uiVolume, 3 graphicQuality; anything
+    /// else only logs.
     /// </summary>
     public int variableToChange;
 	
@@ -24,7 +24,7 @@ public class Slider : MonoBehaviour {
                 Settings.musicVolume = GetComponent<UnityEngine.UI.Slider>().value;
                 break;
             case 2:
-                Settings.fxVolume = GetComponent<UnityEngine.UI.Slider>().value;
+                Settings.uiVolume = GetComponent<UnityEngine.UI.Slider>().value;
                 break;
             case 3:
                 Settings.graphicQuality = GetComponent<UnityEngine.UI.Slider>().value;

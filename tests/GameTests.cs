@@ -279,7 +279,8 @@ public class GameTests
         Assert.Equal(0.3f, Settings.musicVolume);
         Assert.Equal(2f, Settings.graphicQuality);
         Run("click UiVolume 0.4");
-        Assert.Equal(0.4f, Settings.fxVolume);
+        Assert.Equal(0.4f, Settings.uiVolume);
+        Assert.Equal(0.2f, Settings.fxVolume);
 
         Slider slider = Get<Slider>("Quality");
         slider.variableToChange = 4;
