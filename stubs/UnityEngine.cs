@@ -255,13 +255,12 @@ namespace UnityEngine
     public sealed class Rigidbody : Component
     {
         public Vector3 velocity;
-        public float mass = 1;
         public bool isKinematic;
 
-        /// <summary>A force applied over one 0.02 s physics step.</summary>
+        /// <summary>A force applied over one 0.02 s physics step to a mass of 1.</summary>
         public void AddForce(Vector3 force)
         {
-            if (!isKinematic) velocity += force * (0.02f / mass);
+            if (!isKinematic) velocity += force * 0.02f;
         }
     }
 
