@@ -3,8 +3,8 @@ using System.Collections;
 using XInputDotNetPure;
 
 /// <summary>
-/// Order must match the sprite switch in DoMove, which casts a random 0..6 to this enum; None is
-/// never drawn.
+/// DoMove casts a random value below None to this enum, so None must stay last and is never
+/// drawn.
 /// </summary>
 public enum InstructionType
 {
@@ -66,7 +66,7 @@ public class DanceInstructions : MonoBehaviour
         float h = Input.GetAxis("P" + (int)playerT + "_ArmHorizontal");
         float v = Input.GetAxis("P" + (int)playerT + "_ArmVertical");
 
-        bool correctInstrcution = false;
+        bool correctInstruction = false;
         switch (instructions)
         {
             // Both triggers held and stick pushed past -0.2 vertically.
@@ -75,7 +75,7 @@ public class DanceInstructions : MonoBehaviour
                 {
                     if (v < -0.2f)
                     {
-                        correctInstrcution = true;
+                        correctInstruction = true;
                         if (playCorrectSoundMusic == true)
                         {
                             GetComponent<AudioSource>().Play();
@@ -99,7 +99,7 @@ public class DanceInstructions : MonoBehaviour
                 {
                     if (h > 0.2f)
                     {
-                        correctInstrcution = true;
+                        correctInstruction = true;
                         if (playCorrectSoundMusic == true)
                         {
                             GetComponent<AudioSource>().Play();
@@ -121,7 +121,7 @@ public class DanceInstructions : MonoBehaviour
                 {
                     if (h < -0.2f)
                     {
-                        correctInstrcution = true;
+                        correctInstruction = true;
                         if (playCorrectSoundMusic == true)
                         {
                             GetComponent<AudioSource>().Play();
@@ -145,7 +145,7 @@ public class DanceInstructions : MonoBehaviour
                 {
                     if (v < 0.2f && v > -0.2f)
                     {
-                        correctInstrcution = true;
+                        correctInstruction = true;
                         if (playCorrectSoundMusic == true)
                         {
                             GetComponent<AudioSource>().Play();
@@ -167,7 +167,7 @@ public class DanceInstructions : MonoBehaviour
                 {
                     if (v < -0.2f)
                     {
-                        correctInstrcution = true;
+                        correctInstruction = true;
                         if (playCorrectSoundMusic == true)
                         {
                             GetComponent<AudioSource>().Play();
@@ -189,7 +189,7 @@ public class DanceInstructions : MonoBehaviour
                 {
                     if (v < 0.2f && v > -0.2f)
                     {
-                        correctInstrcution = true;
+                        correctInstruction = true;
                         if (playCorrectSoundMusic == true)
                         {
                             GetComponent<AudioSource>().Play();
@@ -211,7 +211,7 @@ public class DanceInstructions : MonoBehaviour
                 {
                     if (v < -0.2f)
                     {
-                        correctInstrcution = true;
+                        correctInstruction = true;
                         if (playCorrectSoundMusic == true)
                         {
                             GetComponent<AudioSource>().Play();
@@ -232,7 +232,7 @@ public class DanceInstructions : MonoBehaviour
 
         // Score grows by deltaTime times |vx + vy + 1|, so a still player earns 1 point per second
         // held, e.g. vx 2, vy 0 gives 3 per second.
-        if (correctInstrcution == true)
+        if (correctInstruction == true)
         {
             player.GetComponent<PlayerScore>().score += Time.deltaTime * Mathf.Abs(player.GetComponent<Rigidbody>().velocity.x + player.GetComponent<Rigidbody>().velocity.y + 1);
             //Press correct combo effect
@@ -285,36 +285,35 @@ public class DanceInstructions : MonoBehaviour
         yield return new WaitForSeconds(sec);
         imageDisplayer.SetActive(true);
         // Upper bound is exclusive, so 0..6 picks every pose but None.
-        int rnd = Random.Range(0, 7);
-        instructions = (InstructionType)rnd;
+        instructions = (InstructionType)Random.Range(0, (int)InstructionType.None);
         // Right-side and head-right poses reuse the left sprites mirrored with flipX.
-        switch (rnd)
+        switch (instructions)
         {
-            case 0:
+            case InstructionType.LeftUp:
                 imageDisplayer.GetComponent<SpriteRenderer>().sprite = armUp;
                 imageDisplayer.GetComponent<SpriteRenderer>().flipX = false;
                 break;
-            case 1:
+            case InstructionType.Left:
                 imageDisplayer.GetComponent<SpriteRenderer>().sprite = armLeft;
                 imageDisplayer.GetComponent<SpriteRenderer>().flipX = false;
                 break;
-            case 2:
+            case InstructionType.RightUp:
                 imageDisplayer.GetComponent<SpriteRenderer>().sprite = armUp;
                 imageDisplayer.GetComponent<SpriteRenderer>().flipX = true;
                 break;
-            case 3:
+            case InstructionType.Right:
                 imageDisplayer.GetComponent<SpriteRenderer>().sprite = armLeft;
                 imageDisplayer.GetComponent<SpriteRenderer>().flipX = true;
                 break;
-            case 4:
+            case InstructionType.BothUp:
                 imageDisplayer.GetComponent<SpriteRenderer>().sprite = bothArmUp;
                 imageDisplayer.GetComponent<SpriteRenderer>().flipX = false;
                 break;
-            case 5:
+            case InstructionType.HeadLeft:
                 imageDisplayer.GetComponent<SpriteRenderer>().sprite = headLeft;
                 imageDisplayer.GetComponent<SpriteRenderer>().flipX = false;
                 break;
-            case 6:
+            case InstructionType.HeadRight:
                 imageDisplayer.GetComponent<SpriteRenderer>().sprite = headLeft;
                 imageDisplayer.GetComponent<SpriteRenderer>().flipX = true;
                 break;
