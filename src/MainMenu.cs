@@ -10,7 +10,7 @@ public class MainMenu : MonoBehaviour
     public GameObject player1; //Player 2
     public GameObject mainMenu;
     public GameObject tutorial;
-    private GameObject timeKeepr;
+    private GameObject timeKeeper;
 
     /// <summary>
     /// Static so it survives into PlayerScore, which hides unused score texts by it.
@@ -21,9 +21,9 @@ public class MainMenu : MonoBehaviour
     {
         // Looked up each frame until found, since the time keeper may not exist when the menu
         // starts.
-        if(timeKeepr == null)
+        if(timeKeeper == null)
         {
-            timeKeepr = GameObject.FindWithTag("TimeKeeper");
+            timeKeeper = GameObject.FindWithTag("TimeKeeper");
         }
     }
 
@@ -36,8 +36,8 @@ public class MainMenu : MonoBehaviour
         Instantiate(player0, SpawnToUse.transform.position, SpawnToUse.transform.rotation);
         GetComponent<UnityStandardAssets.ImageEffects.Blur>().enabled = false;
         Destroy(mainMenu);
-        timeKeepr.GetComponent<MeshRenderer>().enabled = true;
-        timeKeepr.GetComponent<Level>().enabled = true;
+        timeKeeper.GetComponent<MeshRenderer>().enabled = true;
+        timeKeeper.GetComponent<Level>().enabled = true;
     }
 
     public void LoadMultiplayer()
@@ -50,8 +50,8 @@ public class MainMenu : MonoBehaviour
         Instantiate(player1, SpawnToUse1.transform.position, SpawnToUse1.transform.rotation);// Player 2
         GetComponent<UnityStandardAssets.ImageEffects.Blur>().enabled = false;
         Destroy(mainMenu);
-        timeKeepr.GetComponent<MeshRenderer>().enabled = true;
-        timeKeepr.GetComponent<Level>().enabled = true;
+        timeKeeper.GetComponent<MeshRenderer>().enabled = true;
+        timeKeeper.GetComponent<Level>().enabled = true;
 
     }
 

@@ -32,10 +32,10 @@ public class PlayerMovment : MonoBehaviour {
             // The phase advances one radian per frame, so the swing speed follows the frame rate.
             // The legs swing ±legMovment degrees around 180.
             movmentAmount += 1.0f;
-            float moveDrm = Mathf.Sin(movmentAmount);
-            moveDrm *= legMovment;
-            leftLeg.transform.localRotation = Quaternion.Euler(new Vector3(0, moveDrm + 180, 0));
-            rightLeg.transform.localRotation = Quaternion.Euler(new Vector3(0, -moveDrm + 180, 0));
+            float legSwing = Mathf.Sin(movmentAmount);
+            legSwing *= legMovment;
+            leftLeg.transform.localRotation = Quaternion.Euler(new Vector3(0, legSwing + 180, 0));
+            rightLeg.transform.localRotation = Quaternion.Euler(new Vector3(0, -legSwing + 180, 0));
         }
         else {
             // The legs ease back to 180 when idle or airborne.
