@@ -40,7 +40,7 @@ public class PlayerScore : MonoBehaviour
                 p3_score.SetActive(false);
             }
         }
-		catch(Exception e)
+		catch(Exception)
 		{
 
 		}
